@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Timers;
 using System.IO;
+using System.Linq;
 using JalroRel.Models.Enums;
 
 namespace JalroRel
@@ -111,11 +112,11 @@ namespace JalroRel
         {
             if (TranslationLanguage == "de")
             {
-                return String.Format(Translations[key].Item1, data);
+                return String.Format(Translations[key].Item1, data.Cast<object>().ToArray());
             }
             else if (TranslationLanguage == "en")
             {
-                return String.Format(Translations[key].Item2, data);
+                return String.Format(Translations[key].Item2, data.Cast<object>().ToArray());
             }
             else
             {

@@ -1,0 +1,8 @@
+namespace JalroRel.Models.Enums
+{
+    public enum AsBrand
+    {
+        Oblatix,
+        MELVITEC
+    }
+}
