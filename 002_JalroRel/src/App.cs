@@ -21,6 +21,12 @@ namespace JalroRel
 
         public string Provisioning = string.Empty;
 
+        /// <summary>
+        /// The provisioning server's GetProvision.php; OBLATIX_PROVISIONING_URL overrides it.
+        /// </summary>
+        public string ProvisioningUrl { get; set; } = Environment.GetEnvironmentVariable("OBLATIX_PROVISIONING_URL")
+            ?? "http://www.provisioning.example/Kunden/Oblatix/TestDevice/GetProvision.php";
+
         private App()
         {
             FillTranslations();
@@ -142,7 +148,7 @@ namespace JalroRel
 
         public void GetProvisioning()
         {
-            var url = "http://www.provisioning.example/Kunden/Oblatix/TestDevice/GetProvision.php?Ident=" + DeviceInfo.Instance.DeviceId;
+            var url = ProvisioningUrl + "?Ident=" + DeviceInfo.Instance.DeviceId;
             Provisioning = Http.GetString(url, 7000);
 
             if (!string.IsNullOrEmpty(Provisioning))
