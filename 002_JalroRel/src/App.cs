@@ -27,6 +27,11 @@ namespace JalroRel
         public string ProvisioningUrl { get; set; } = Environment.GetEnvironmentVariable("OBLATIX_PROVISIONING_URL")
             ?? "http://www.provisioning.example/Kunden/Oblatix/TestDevice/GetProvision.php";
 
+        /// <summary>
+        /// The controller's address on its own Wi-Fi network; OBLATIX_DEVICE_URL overrides it.
+        /// </summary>
+        public string DeviceUrl { get; set; } = Environment.GetEnvironmentVariable("OBLATIX_DEVICE_URL") ?? "http://192.168.4.1";
+
         private App()
         {
             FillTranslations();

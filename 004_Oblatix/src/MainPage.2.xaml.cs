@@ -10,9 +10,6 @@ using Plugin.DeviceInfo;
 
 namespace Oblatix
 {
-    // Learn more about making custom code visible in the Xamarin.Forms previewer
-    // by visiting https://aka.ms/xamarinforms-previewer
-    [DesignTimeVisible(true)]
     public partial class MainPage : ContentPage
     {
         internal static readonly DataTemplate HighlightedItemTemplate = new DataTemplate(() =>
@@ -77,12 +74,6 @@ namespace Oblatix
 
             return new ViewCell { View = frame };
         });
-
-        public MainPage()
-        {
-            InitializeComponent();
-            App.AdBanner.IsVisible = false;
-        }
 
         protected override async void OnAppearing()
         {

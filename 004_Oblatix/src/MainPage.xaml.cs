@@ -1,4 +1,5 @@
 using JalroRel;
+using JalroRel.Model;
 using Plugin.DeviceInfo;
 using System;
 using System.ComponentModel;
@@ -12,10 +13,11 @@ namespace Oblatix
         public MainPage()
         {
             InitializeComponent();
+            App.AdBanner.IsVisible = false;
 
-            Main main = new Main();
+            MainPageViewModel main = new MainPageViewModel();
             // The ID has the form platform_brand_hardwareId.
-            DeviceInfo.Instance.DeviceId = string.Format("{0}_{1}_{2}", CrossDeviceInfo.Current.Platform, App.Instance.Brand, CrossDeviceInfo.Current.Id);
+            DeviceInfo.Instance.DeviceId = string.Format("{0}_{1}_{2}", CrossDeviceInfo.Current.Platform, JalroRel.App.Instance.Brand, CrossDeviceInfo.Current.Id);
             BindingContext = main;
 
             // Xamarin.Forms runs this callback on the UI thread every second for as long as it
@@ -24,7 +26,7 @@ namespace Oblatix
             {
                 try
                 {
-                    if (App.Instance.IsActive)
+                    if (JalroRel.App.Instance.IsActive)
                     {
                         try
                         {

@@ -13,7 +13,7 @@ using LogLevel = AppCore.LogLevel;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-namespace Oblatix.Tests
+namespace OblatixTests
 {
     public class CoreTests
     {

@@ -4,7 +4,7 @@ using System.Net.Sockets;
 using JalroRel;
 using Xunit;
 
-namespace Oblatix.Tests
+namespace OblatixTests
 {
     /// <summary>The stand-in controller and provisioning server, started once for all tests.</summary>
     internal static class StandIn

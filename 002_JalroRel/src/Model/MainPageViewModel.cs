@@ -1,0 +1,48 @@
+using AppCore.ModelBase;
+using System.Threading.Tasks;
+
+namespace JalroRel.Model
+{
+    public class MainPageViewModel : ViewModelBase
+    {
+        /// <summary>
+        /// The loaded model; null until the first InitializeModel.
+        /// </summary>
+        public static MainPageViewModel CurrentModel { get; private set; }
+
+        public bool IsBusy
+        {
+            get { return Get<bool>(); }
+            set { Set(value); }
+        }
+
+        public OblatixDevice DeviceSelected
+        {
+            get { return Get<OblatixDevice>(); }
+            set { Set(value, new[] { nameof(DeviceIsSelected) }); }
+        }
+
+        public bool DeviceIsSelected => DeviceSelected != null;
+
+        /// <summary>
+        /// Fetches this device's provisioning, or loads the stored one where that brings nothing.
+        /// </summary>
+        public async Task InitializeModel()
+        {
+            IsBusy = true;
+            await Task.Run(() =>
+            {
+                App.Instance.GetProvisioning();
+                if (string.IsNullOrEmpty(App.Instance.Provisioning))
+                    App.Instance.CheckProvisioning();
+            });
+            IsBusy = false;
+            CurrentModel = this;
+        }
+
+        public void RaiseEmptyEvent()
+        {
+            OnPropertyChanged(string.Empty);
+        }
+    }
+}
