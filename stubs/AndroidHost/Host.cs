@@ -120,7 +120,7 @@ namespace AndroidHost
             text = text ?? new StringBuilder();
             if (element is Page page)
                 text.AppendLine($"== {page.GetType().Name} {page.Title}".TrimEnd());
-            else if (element is Label label)
+            else if (element is Label label && !string.IsNullOrEmpty(label.Text))
                 text.AppendLine("  " + label.Text);
             else if (element is Button button)
                 text.AppendLine($"  [{button.Text}]");

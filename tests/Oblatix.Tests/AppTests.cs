@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using AndroidHost;
 using JalroRel;
+using JalroRel.Model;
 using Oblatix.Droid;
 using Plugin.DeviceInfo;
 using Xamarin.Forms;
@@ -102,12 +103,49 @@ namespace OblatixTests
 
             string printed = Phone.Printed(() => Phone.On(() =>
             {
-                DeviceInfo.Instance.FuncSettings();
                 second.Activity.OnRequestPermissionsResult(1, new[] { "android.permission.ACCESS_FINE_LOCATION" }, new[] { Permission.Granted });
                 return true;
             }));
-            Assert.Contains("StartActivity: android.settings.WIFI_SETTINGS", printed);
             Assert.Contains("Permission android.permission.ACCESS_FINE_LOCATION: Granted", printed);
+        }
+
+        [Fact]
+        public void ProvisioningIsFetchedAfterTheSplashAndStoredForWhenTheServerIsDown()
+        {
+            Assert.Equal("Programm Uhr", File.ReadAllText(Path.Combine(Phone.Storage, "prov.txt")));
+
+            JalroRel.App.Instance.ProvisioningUrl = "http://127.0.0.1:" + StandIn.FreePort() + "/GetProvision.php";
+            JalroRel.App.Instance.Provisioning = string.Empty;
+            Phone.On(() => MainPageViewModel.CurrentModel.InitializeModel()).Wait();
+            Assert.True(JalroRel.App.Instance.CheckRight("Uhr"));
+        }
+
+        [Fact]
+        public void MasterPageXRescansOpensTheSettingsAndPollsTheChosenController()
+        {
+            Phone.Start();
+            Func<string> shown = () => Host.Render(Application.Current.MainPage);
+            Environment.SetEnvironmentVariable("WIFI_NETWORKS", "Oblatix-03,Cafe");
+            try
+            {
+                Assert.True(Phone.On(() => Host.Tap(Application.Current.MainPage, "Erneut suchen")));
+                Phone.WaitFor(() => shown().Contains("- Oblatix-03") && !shown().Contains("Oblatix-01"));
+
+                string printed = Phone.Printed(() => Phone.On(() => Host.Tap(Application.Current.MainPage, "WiFi Einstellungen")));
+                Assert.Contains("StartActivity: android.settings.WIFI_SETTINGS", printed);
+
+                printed = Phone.Printed(() =>
+                {
+                    Phone.On(() => Host.Tap(Application.Current.MainPage, "Oblatix-03"));
+                    Phone.WaitFor(() => shown().Contains("INFO: holding"));
+                });
+                Assert.Contains("WiFi connect to ssid Oblatix-03", printed);
+                Assert.Equal("Oblatix-03", MainPageViewModel.CurrentModel.DeviceSelected.Ssid);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("WIFI_NETWORKS", "Home,Oblatix-01,my-OBLATIX-2");
+            }
         }
     }
 }

@@ -1,4 +1,6 @@
+using AppCore.Interfaces;
 using AppCore.ModelBase;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 
 namespace JalroRel.Model
@@ -23,6 +25,31 @@ namespace JalroRel.Model
         }
 
         public bool DeviceIsSelected => DeviceSelected != null;
+
+        /// <summary>
+        /// The Oblatix networks of the last Wi-Fi scan, which replaces the list.
+        /// </summary>
+        public List<string> WifiSsids => DeviceInfo.Instance.WifiSsids;
+
+        /// <summary>
+        /// Choosing a network connects to it and selects its controller.
+        /// </summary>
+        public string SelectedSsid
+        {
+            get { return Get<string>(); }
+            set
+            {
+                if (Set(value) && value != null)
+                {
+                    DeviceInfo.Instance.FuncWifiConnect(value);
+                    DeviceSelected = new OblatixDevice(value);
+                }
+            }
+        }
+
+        public Command RescanCommand { get; } = new Command(() => DeviceInfo.Instance.FuncWifiScan());
+
+        public Command SettingsCommand { get; } = new Command(() => DeviceInfo.Instance.FuncSettings());
 
         /// <summary>
         /// Fetches this device's provisioning, or loads the stored one where that brings nothing.
