@@ -5,7 +5,10 @@ namespace JalroRel
 {
     public class WebClientEx : WebClient
     {
-        public int Timeout { get; set; }
+        /// <summary>
+        /// In milliseconds; 100 s, WebRequest's own default, until a caller sets it.
+        /// </summary>
+        public int Timeout { get; set; } = 100000;
 
         protected override WebRequest GetWebRequest(Uri address)
         {

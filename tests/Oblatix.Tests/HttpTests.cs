@@ -39,6 +39,8 @@ namespace OblatixTests
 
             Assert.Equal("SET: DATA=001023255 bytes 1,23,255", http.GetCommandResponse(StandIn.BaseUrl, "SET", new byte[] { 1, 23, 255 }));
             Assert.Equal("INFO: holding 3 bytes", http.GetCommandResponse(StandIn.BaseUrl, "INFO"));
+            using (var client = new WebClientEx())
+                Assert.Equal("INFO: holding 3 bytes", client.DownloadString(StandIn.BaseUrl + "/CMD/?CMD=SendCmd&SUBCMD=INFO"));
 
             http.IsBusy = true;
             try
