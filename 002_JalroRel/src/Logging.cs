@@ -57,7 +57,7 @@ namespace JalroRel
         public void LogInfoWithEvent(string message)
         {
             Info.Instance.RaiseEvent(message);
-            WriteLog(new StackTrace().GetFrame(1).GetMethod().Name, LogLevel.Info, message);
+            WriteLog(new StackTrace().GetFrame(1).GetMethod().Name, LogLevel.InfoWithEvent, message);
         }
 
         public void LogWarn(string message)

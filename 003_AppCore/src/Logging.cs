@@ -97,7 +97,7 @@ namespace AppCore
         {
             string buggerName = (new StackTrace()).GetFrame(1).GetMethod().Name;
 
-            WriteLog(buggerName, LogLevel.Info, message);
+            WriteLog(buggerName, LogLevel.InfoWithEvent, message);
         }
 
 
