@@ -52,12 +52,15 @@ namespace Oblatix
                                 main.RaiseEmptyEvent();
                             }
                         }
-                        catch (Exception)
-                        { }
+                        catch (Exception e2)
+                        {
+                            Logging.Instance.LogError("Status timer", e2);
+                        }
                     }
                 }
-                catch (Exception)
+                catch (Exception e3)
                 {
+                    Logging.Instance.LogError("Status timer", e3);
                 }
                 
                 // Returning false would stop the timer for good.
