@@ -90,7 +90,7 @@ namespace AppCore
         {
             Logging.Instance.LogDebug("FuncSettings()");
 
-            bool ret = _funcSettings(true);
+            _funcSettings(true);
         }
 
         public List<string> WifiSsids { get; set; } = new List<string>();
@@ -109,7 +109,7 @@ namespace AppCore
         {
             Logging.Instance.LogDebug("FuncWifiScan()");
 
-            bool ret = _funcWifiScan(true);
+            _funcWifiScan(true);
         }
 
         public void SetFuncWifiConnect(Func<string, bool> func)
@@ -125,7 +125,7 @@ namespace AppCore
         {
             Logging.Instance.LogDebug("FuncWifiConnect(" + ssid + ")");
 
-            bool ret = _funcWifiConnect(ssid);
+            _funcWifiConnect(ssid);
         }
 
 

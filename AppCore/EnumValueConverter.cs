@@ -24,11 +24,9 @@ namespace AppCore
         {
             if (value == null || parameter == null) return null;
             // for StackLayout-Orientation
-            string str_param = parameter.ToString();
             try
             {
-                object ret = Enum.Parse(targetType, str_param);
-                return ret;
+                return Enum.Parse(targetType, parameter.ToString());
             }
             catch
             {

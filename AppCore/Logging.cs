@@ -81,31 +81,23 @@ namespace AppCore
             // Frame 1 is the method that called this one, so the logged name is that caller.
             // Wrapping these calls in another helper would log the helper's name instead. The same
             // holds for every Log method below.
-            string buggerName = (new StackTrace()).GetFrame(1).GetMethod().Name;
-
-            WriteLog(buggerName, LogLevel.Debug, message);
+            WriteLog(new StackTrace().GetFrame(1).GetMethod().Name, LogLevel.Debug, message);
         }
 
         public void LogInfo(string message)
         {
-            string buggerName = (new StackTrace()).GetFrame(1).GetMethod().Name;
-
-            WriteLog(buggerName, LogLevel.Info, message);
+            WriteLog(new StackTrace().GetFrame(1).GetMethod().Name, LogLevel.Info, message);
         }
 
         public void LogInfoWithEvent(string message)
         {
-            string buggerName = (new StackTrace()).GetFrame(1).GetMethod().Name;
-
-            WriteLog(buggerName, LogLevel.InfoWithEvent, message);
+            WriteLog(new StackTrace().GetFrame(1).GetMethod().Name, LogLevel.InfoWithEvent, message);
         }
 
 
         public void LogWarn(string message)
         {
-            string buggerName = (new StackTrace()).GetFrame(1).GetMethod().Name;
-
-            WriteLog(buggerName, LogLevel.Warning, message);
+            WriteLog(new StackTrace().GetFrame(1).GetMethod().Name, LogLevel.Warning, message);
         }
 
         /// <summary>
@@ -113,23 +105,17 @@ namespace AppCore
         /// </summary>
         public void LogWarn(string message, Exception exception)
         {
-            string buggerName = (new StackTrace()).GetFrame(1).GetMethod().Name;
-
-            WriteLog(buggerName, LogLevel.Warning, message + " -> " + exception.Message);
+            WriteLog(new StackTrace().GetFrame(1).GetMethod().Name, LogLevel.Warning, message + " -> " + exception.Message);
         }
 
         public void LogError(string message)
         {
-            string buggerName = (new StackTrace()).GetFrame(1).GetMethod().Name;
-
-            WriteLog(buggerName, LogLevel.Error, message);
+            WriteLog(new StackTrace().GetFrame(1).GetMethod().Name, LogLevel.Error, message);
         }
 
         public void LogError(string message, Exception exception)
         {
-            string buggerName = (new StackTrace()).GetFrame(1).GetMethod().Name;
-
-            WriteLog(buggerName, LogLevel.Error, message + " -> " + exception.Message);
+            WriteLog(new StackTrace().GetFrame(1).GetMethod().Name, LogLevel.Error, message + " -> " + exception.Message);
         }
 
     }

@@ -74,7 +74,7 @@ namespace JalroRel
         public void FuncSettings()
         {
             Logging.Instance.LogDebug("FuncSettings()");
-            bool result = _funcSettings.Invoke(true);
+            _funcSettings.Invoke(true);
         }
 
         public string WifiStartNetworkSsid { get; set; }
@@ -87,7 +87,7 @@ namespace JalroRel
         public void FuncWifiScan()
         {
             Logging.Instance.LogDebug("FuncWifiScan()");
-            bool result = _funcWifiScan.Invoke(true);
+            _funcWifiScan.Invoke(true);
         }
 
         public void SetFuncWifiConnect(Func<string, bool> func)
@@ -98,7 +98,7 @@ namespace JalroRel
         public void FuncWifiConnect(string ssid)
         {
             Logging.Instance.LogDebug("FuncWifiConnect(" + ssid + ")");
-            bool result = _funcWifiConnect.Invoke(ssid);
+            _funcWifiConnect.Invoke(ssid);
         }
     }
 }

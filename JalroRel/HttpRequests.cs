@@ -47,7 +47,7 @@ namespace JalroRel
                     int statusCode = (int)response.StatusCode;
                     if (statusCode >= 100 && statusCode < 400) //Good requests
                     {
-                        Logging.Instance.LogDebug($"return [" + response.ToString() + "]");
+                        Logging.Instance.LogDebug("return [" + response.ToString() + "]");
                         return true;
                     }
                     else if (statusCode >= 500 && statusCode <= 510) //Server Errors
@@ -123,7 +123,7 @@ namespace JalroRel
                 IsBusy = false;
             }
 
-            Logging.Instance.LogDebug($"return [" + content + "]");
+            Logging.Instance.LogDebug("return [" + content + "]");
             return content;
         }
     }

@@ -40,7 +40,7 @@ namespace JalroRel
 
         public void RaiseEvent(string message, int value = 0, int max = 100)
         {
-            if ((value <= max))
+            if (value <= max)
             {
                 if (max > 0)
                     EventProcess = (100 * value) / max;

@@ -138,8 +138,8 @@ namespace Oblatix.Droid
 
             // Case-insensitive substring match, so "Oblatix-01" is kept; an SSID seen from
             // several access points is added once per scan result.
-            WiFi.ScanResults.ToList().FindAll(x => x.Ssid.ToString().ToLower().Contains("oblatix") )
-                .ToList().ForEach(x =>
+            WiFi.ScanResults.ToList().FindAll(x => x.Ssid.ToLower().Contains("oblatix") )
+                .ForEach(x =>
             {
                 AsB.Logging.Instance.LogDebug("WiFi found ssid " + x.Ssid);
                 AsB.DeviceInfo.Instance.WifiSsids.Add(x.Ssid);

@@ -123,8 +123,6 @@ namespace Oblatix
                 ((MasterPageX)App.Current.MainPage).MainPage.Opacity = 0;
 
                 ((MasterPageX)App.Current.MainPage).MainPage.FadeTo(1, 500);
-                var t = App.Current.MainPage as MasterPageX;
-                t?.MainPage.FadeTo(1, 500);
             }
             else // we restart View with cached or api's stored data to achieve time efficient views
             {

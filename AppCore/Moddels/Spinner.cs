@@ -120,7 +120,7 @@ namespace AppCore.Moddels
                 // not boxed as int; the catch then clears the selection.
                 Selected = ItemsList.ToList().Find(x=> (int)x.Value == value);
             }
-            catch(Exception ex)
+            catch(Exception)
             {
                 Logging.Instance.LogDebug(String.Format("set spinner to {0} failed", value));
                 Selected = null;
