@@ -145,6 +145,8 @@ namespace OblatixTests
             finally
             {
                 Environment.SetEnvironmentVariable("WIFI_NETWORKS", "Home,Oblatix-01,my-OBLATIX-2");
+                // Ends the poll, which would otherwise keep HttpRequests busy under the later tests.
+                Phone.On(() => MainPageViewModel.CurrentModel.DeviceSelected = null);
             }
         }
     }
